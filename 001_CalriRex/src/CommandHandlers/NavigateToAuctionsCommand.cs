@@ -1,0 +1,29 @@
+using CalriRex.Data.Services;
+using CalriRex.Messages;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace CalriRex.CommandHandlers
+{
+    public class NavigateToAuctionsCommand : CommandBase
+    {
+        public NavigateToAuctionsCommand(IMessagingService messagingService, IAppSettings appSettings, ICommand upgradeAppCommand)
+        {
+            Command = new Command(async () =>
+            {
+                // Navigation to auctions is gated on a valid app version, otherwise the upgrade
+                // command runs.
+                var valid = await appSettings.IsVersionValid();
+
+                if (valid)
+                {
+                    messagingService.Send(new WebNavigationAuctionsMessage());
+                }
+                else
+                {
+                    upgradeAppCommand.Execute(null);
+                }
+            });
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using CalriRex.Models;
+
+namespace CalriRex.Messages
+{
+    public class MuteNotificationMessage
+    {
+        public MuteNotificationType MuteNotificationType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Messages
+{
+    public class OnWebViewNavigationSuccessMessage
+    {
+        public string Url { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Messages
+{
+    public class OpenUrlMessage
+    {
+        public string Url { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using CalriRex.Models;
+
+namespace CalriRex.Messages
+{
+    public class ShowCompanyInfoMessage
+    {
+        public CompanyModel Model { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace CalriRex.Messages
+{
+    public class ShowNetworkErrorDialogMessage
+    {
+        public string Message { get; set; }
+
+        /// <summary>
+        /// When set, the dialog shows even within the alert interval.
+        /// </summary>
+        public bool IgnoreAlertInterval { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalriRex.Messages
+{
+    public class WebNavigationAuctionsMessage
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Messages
+{
+    public class WebNavigationMenuUrlMessage
+    {
+        public string Url { get; set; }
+    }
+}

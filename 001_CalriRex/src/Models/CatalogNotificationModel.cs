@@ -1,0 +1,7 @@
+namespace CalriRex.Models
+{
+    public class CatalogNotificationModel : UrlNotificationModelBase
+    {
+        public override NotificationType Type { get { return NotificationType.CATALOG; } }
+    }
+}

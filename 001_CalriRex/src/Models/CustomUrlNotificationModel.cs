@@ -1,0 +1,7 @@
+namespace CalriRex.Models
+{
+    public class CustomUrlNotificationModel : UrlNotificationModelBase
+    {
+        public override NotificationType Type { get { return NotificationType.CUSTOM; } }
+    }
+}

@@ -1,0 +1,14 @@
+namespace CalriRex.Models
+{
+    /// <summary>
+    /// Indicates the level of error
+    /// </summary>
+    public enum ErrorSeverity
+    {
+        /// <summary>
+        /// WARNING is the default severity used when reporting errors.
+        /// </summary>
+        WARNING,
+        ERROR,
+    }
+}

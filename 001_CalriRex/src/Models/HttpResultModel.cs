@@ -1,0 +1,6 @@
+namespace CalriRex.Models
+{
+    public class HttpResultModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace CalriRex.Models.Queries
+{
+    public class VersionHttpQuery : HttpQueryBase
+    {
+        public override string Query
+        {
+            get { return "api/v1/nativeapp/version"; }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalriRex.Models
+{
+    public class RemoteLoggingMessage
+    {
+        public string Device { get; set; }
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Models
+{
+    public class WebcastNotificationModel : UrlNotificationModelBase
+    {
+        public override NotificationType Type { get { return NotificationType.WEBCAST; } }
+    }
+}

@@ -1,0 +1,26 @@
+namespace CalriRex.Services.OneSignal
+{
+    using System.Collections.Generic;
+
+    using CalriRex.Models;
+
+    /// <summary>
+    /// Builds an auction notification from the "url" and "can_mute" payload fields.
+    /// </summary>
+    public class AuctionNotificationResolver : UrlNotificationResolverBase
+    {
+        public override NotificationModelBase Resolve(string message, Dictionary<string, object> additionalData, bool isAppInForeground)
+        {
+            var url = GetNotificationUrl(additionalData);
+            var canMute = GetCanMute(additionalData);
+
+            return new AuctionNotificationModel()
+            {
+                IsAppInForeground = isAppInForeground,
+                CanMute = canMute,
+                Message = message,
+                Url = url
+            };
+        }
+    }
+}

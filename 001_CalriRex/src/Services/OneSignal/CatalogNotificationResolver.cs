@@ -1,0 +1,25 @@
+namespace CalriRex.Services.OneSignal
+{
+    using System.Collections.Generic;
+    using CalriRex.Models;
+
+    /// <summary>
+    /// Builds a catalog notification from the "url" and "can_mute" payload fields.
+    /// </summary>
+    public class CatalogNotificationResolver : UrlNotificationResolverBase
+    {
+        public override NotificationModelBase Resolve(string message, Dictionary<string, object> additionalData, bool isAppInForeground)
+        {
+            var url = GetNotificationUrl(additionalData);
+            var canMute = GetCanMute(additionalData);
+
+            return new CatalogNotificationModel()
+                {
+                    IsAppInForeground = isAppInForeground,
+                    CanMute = canMute,
+                    Message = message,
+                    Url = url
+                };
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace CalriRex.Services.OneSignal
+{
+    using System.Collections.Generic;
+
+    using CalriRex.Models;
+
+    /// <summary>
+    /// Builds a custom-URL notification from the "url" and "can_mute" payload fields.
+    /// </summary>
+    public class CustomUrlNotificationResolver : UrlNotificationResolverBase
+    {
+        public override NotificationModelBase Resolve(string message, Dictionary<string, object> additionalData, bool isAppInForeground)
+        {
+            var url = GetNotificationUrl(additionalData);
+            var canMute = GetCanMute(additionalData);
+
+            return new CustomUrlNotificationModel()
+            {
+                IsAppInForeground = isAppInForeground,
+                CanMute = canMute,
+                Message = message,
+                Url = url
+            };
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace CalriRex.Bridge.Core.Attributes
+{
+    /// <summary>
+    /// Marks a module method that may call back into the page through CallJavascriptFunction.
+    /// </summary>
+    [System.AttributeUsage((AttributeTargets.Method))]
+    public class ExportCallbackAttribute
+    : Attribute
+    {
+        public ExportCallbackAttribute() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace CalriRex.Bridge.Core.Attributes
+{
+    /// <summary>
+    /// Marks a module method that the page can call by name through the bridge URL.
+    /// </summary>
+    [System.AttributeUsage((AttributeTargets.Method))]
+    public class ExportJavascriptAttribute
+    : Attribute
+    {
+        public ExportJavascriptAttribute() : base()
+        {
+        }
+    }
+}
