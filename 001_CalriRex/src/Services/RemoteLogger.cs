@@ -1,7 +1,6 @@
 using CalriRex.Data.Services;
 using CalriRex.Models;
 using CalriRex.Models.Queries;
-using Xamarin.Insights;
 
 namespace CalriRex.Services
 {

@@ -5,7 +5,6 @@ namespace CalriRex.Services
     using System.Threading.Tasks;
 
     using CalriRex.Data.Services;
-    using CalriRex.Data.Cache;
     using CalriRex.Models;
     using CalriRex.Models.Queries;
     using CalriRex.Messages;

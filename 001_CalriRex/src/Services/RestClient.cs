@@ -9,7 +9,6 @@ namespace CalriRex.Services
     using System.Threading;
     using System.Threading.Tasks;
 
-    using CalriRex.Data.Http;
     using CalriRex.Data.Services;
     using CalriRex.Models;
     using CalriRex.Messages;

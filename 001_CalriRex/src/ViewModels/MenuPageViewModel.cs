@@ -108,7 +108,7 @@ namespace CalriRex.ViewModels
       Dictionary<MenuItemType, string> groupHeadings = model.MenuGroups.ToDictionary(x => x.MenuItemType, y => y.Text);
       // The login entry shows only while logged out; other items show unless they require
       // authentication and the user is not logged in.
-      IEnumerable<MenuItem> items = model.MenuItems.Where(p => p.MenuItemType == MenuItemType.LOWRB_LOGIN ? !_authenticationService.IsAuthenticated : (!p.RequiresAuthentication || (p.RequiresAuthentication && _authenticationService.IsAuthenticated)));
+      IEnumerable<MenuItem> items = model.MenuItems.Where(p => p.MenuItemType == MenuItemType.PELBENIA_LOGIN ? !_authenticationService.IsAuthenticated : (!p.RequiresAuthentication || (p.RequiresAuthentication && _authenticationService.IsAuthenticated)));
       var menuItemGroups = new List<MenuItemGroup>();
       foreach(var menuItem in items)
       {
@@ -185,7 +185,7 @@ namespace CalriRex.ViewModels
 
         _messagingService.Send(new WebNavigationMenuUrlMessage() { Url = url.ToString() });
       }
-      else if (item.MenuItemType == MenuItemType.LOWRB_LOGIN)
+      else if (item.MenuItemType == MenuItemType.PELBENIA_LOGIN)
       {
         Login.Execute(null);
       }

@@ -8,6 +8,7 @@ namespace CalriRex.Views
         /// Layout is in the XAML; tiles bind to view-model colours and commands.
         /// </summary>
         public HomePagePhoneLandscape ()
+            : base (null)
         {
             // Must run first; it builds the XAML tree and its resources.
             InitializeComponent ();

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CalriRex.Views;
 using CalriRex.ViewModels;
-using CalriRex.Utilities;
 
 namespace CalriRex.Views
 {

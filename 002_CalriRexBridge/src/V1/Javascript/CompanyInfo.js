@@ -1,0 +1,5 @@
+NativeBridge.CompanyInfo = {
+    show: function (id) {
+        NativeBridge.send('CompanyInfo', 'Show', { Id: id });
+    }
+};

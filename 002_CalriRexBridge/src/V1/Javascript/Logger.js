@@ -1,0 +1,5 @@
+NativeBridge.Logger = {
+    debug: function () {
+        NativeBridge.send('Logger', 'Debug');
+    }
+};

@@ -1,0 +1,6 @@
+namespace CalriRex.Data.Messages.Account
+{
+    public class LoginBridgeRequest : BridgeRequestBase
+    {
+    }
+}

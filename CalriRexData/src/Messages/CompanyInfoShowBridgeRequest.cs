@@ -1,0 +1,6 @@
+namespace CalriRex.Data.Messages
+{
+    public class CompanyInfoShowBridgeRequest : BridgeRequestBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Data.Messages
+{
+    public class EvaluateJavascriptBridgeRequest
+    {
+        public string Javascript { get; set; }
+    }
+}

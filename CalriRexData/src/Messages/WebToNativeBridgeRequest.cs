@@ -1,0 +1,7 @@
+namespace CalriRex.Data.Messages
+{
+    public class WebToNativeBridgeRequest
+    {
+        public string Url { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Data.Models
+{
+    public class CompanyInfoShowModel
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalriRex.Data.Services
+{
+    public interface IJavascriptBundler
+    {
+        void AddScript(string name);
+
+        string GetJsBundle();
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalriRex.Data.Services
+{
+    public interface IResolverFactory
+    {
+        IResolver Create();
+    }
+}
