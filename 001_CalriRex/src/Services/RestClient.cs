@@ -249,6 +249,10 @@ namespace CalriRex.Services
                     queryResponse.ErrorText = we.Message;
                     return queryResponse;
                 }
+                catch (HttpRequestException hre)
+                {
+                    return GetErrorResult(queryResponse, hre);
+                }
                 finally
                 {
                     _cancellationTokens.Remove(cts);

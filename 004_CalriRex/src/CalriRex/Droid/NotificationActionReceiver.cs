@@ -66,15 +66,15 @@ namespace CalriRex.Droid
             // action dismisses it.
             OneSignal.CancelNotification(notificationId);
 
-            // Duration is in minutes: 15 for MuteShort, 120 for MuteLong; any other action leaves
+            // Duration is in minutes: 15 for MUTE_SHORT, 120 for MUTE_LONG; any other action leaves
             // 0 and nothing is posted.
             var duration = 0;
 
-            if (action == MuteNotificationType.MuteShort.ToString())
+            if (action == MuteNotificationType.MUTE_SHORT.ToString())
             {
                 duration = 15;
             }
-            else if (action == MuteNotificationType.MuteLong.ToString())
+            else if (action == MuteNotificationType.MUTE_LONG.ToString())
             {
                 duration = 120;
             }
