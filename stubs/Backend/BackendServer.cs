@@ -29,16 +29,24 @@ namespace Backend
         /// </summary>
         public ConcurrentQueue<MuteRequest> Mutes { get; } = new ConcurrentQueue<MuteRequest>();
 
-        public static async Task<BackendServer> StartAsync(string url, string dataFile)
+        /// <summary>
+        /// What the server serves; a change is served from the next request on.
+        /// </summary>
+        public JsonNode Data { get; private set; }
+
+        /// <summary>
+        /// Serves the data file, or data already read.
+        /// </summary>
+        public static async Task<BackendServer> StartAsync(string url, string dataFile, JsonNode data = null)
         {
-            var data = JsonNode.Parse(File.ReadAllText(dataFile));
+            data = data ?? JsonNode.Parse(File.ReadAllText(dataFile));
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = System.AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
-            var server = new BackendServer(app);
+            var server = new BackendServer(app) { Data = data };
 
-            app.MapGet("/api/v1/nativeapp/version", () => Results.Text(data["Version"].ToJsonString(), "application/json"));
+            app.MapGet("/api/v1/nativeapp/version", () => Results.Text(data["Version"]?.ToJsonString() ?? "null", "application/json"));
             app.MapGet("/api/v1/nativeapp/menu", () => Results.Text(data["Menu"].ToJsonString(), "application/json"));
             app.MapGet("/api/v1/company/{id:int}", (int id) =>
             {

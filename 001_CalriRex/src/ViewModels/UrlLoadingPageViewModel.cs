@@ -40,6 +40,7 @@ namespace CalriRex.ViewModels
           return;
         }
 
+        Url = _loadingModel.Url;
         LoadingText = _loadingModel.LoadingText;
         ErrorText = _loadingModel.ErrorText;
       }

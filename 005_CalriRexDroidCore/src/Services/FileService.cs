@@ -48,7 +48,8 @@ namespace CalriRex.Droid.Core.Services
 
         private static string GetPath(string filename, bool useUserStorage)
         {
-            var personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            // The folder is made on the first write; until then it need not exist.
+            var personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
             return Path.Combine(useUserStorage ? personal : Path.Combine(personal, ".cache"), filename);
         }
     }
