@@ -125,10 +125,15 @@ namespace CalriRex.Tests
         }
 
         /// <summary>
-        /// The user's answer to the next dialog.
+        /// The user's answer to the next dialog, once every dialog shown so far has its answer.
         /// </summary>
         public static void Answer(string line)
         {
+            WaitFor(() =>
+            {
+                var lines = _output.Since(0).Split('\n');
+                return lines.Count(l => l.StartsWith("[alert]") || l.StartsWith("[sheet]")) == lines.Count(l => l.StartsWith("[answer]"));
+            });
             _answers.Lines.Add(line);
         }
 

@@ -76,8 +76,8 @@ namespace CalriRex.Tests
             Device.Launch();
             var tiles = new[]
             {
-                Tuple.Create(Home.NavigateToAuctions, "http://localhost/auctions/current"),
-                Tuple.Create(Home.NavigateToBidList, "http://localhost/account/currentbids"),
+                Tuple.Create(Home.NavigateToAuctions, "http://localhost:80/auctions/current"),
+                Tuple.Create(Home.NavigateToBidList, "http://localhost:80/account/currentbids"),
                 Tuple.Create(Home.NavigateToWatchList, "http://localhost/account/watchlist")
             };
             foreach (var tile in tiles)
