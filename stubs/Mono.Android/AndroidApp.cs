@@ -68,11 +68,8 @@ namespace Android.App
             get { return Application.Instance; }
         }
 
-        public int ThemeResId { get; private set; }
-
         public virtual void SetTheme(int resId)
         {
-            ThemeResId = resId;
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)
