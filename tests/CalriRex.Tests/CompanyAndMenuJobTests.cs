@@ -101,6 +101,8 @@ namespace CalriRex.Tests
             try
             {
                 Assert.Equal(new[] { "BROWSE: Auctions, My Bids" }, Groups(OpenMenu()));
+                Device.Run(() => ((MenuPage)Device.VisiblePage).OnMenuTapped(null, System.EventArgs.Empty));
+                Device.WaitFor(() => Device.VisiblePage is WebViewPage);
             }
             finally
             {
