@@ -65,6 +65,7 @@ namespace CalriRex.Tests
             Assert.Equal(2, ((CompanyInfoShowModel)shown.Single()).Id);
             Assert.Equal(5, scripts.Count(s => s == "NativeBridge.acknowledgeRequest();"));
             Assert.Contains("NativeBridge.Account.fn(1, 'a');", scripts);
+            Device.WaitFor(() => Device.VisiblePage is CalriRex.Views.CompanyInfoPage);
         }
 
         [Fact]

@@ -8,12 +8,9 @@ namespace CalriRex.Droid.Core.Services
 {
     public class AndroidNavigationService : NavigationServiceBase
     {
-        private IApplicationService _applicationService;
-
         public AndroidNavigationService(IPlatformIndependentDevice device, IAppSettings appSettings, IApplicationService applicationService, IMessagingService messagingService, IFeedbackService feedbackService, ICommand openLaunchUrlCommand)
             : base(device, appSettings, messagingService, feedbackService, openLaunchUrlCommand)
         {
-            _applicationService = applicationService;
         }
 
         /// <summary>
