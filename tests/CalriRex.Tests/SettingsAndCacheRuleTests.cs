@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using CalriRex.Data.Services;
 using CalriRex.Droid.Core;
@@ -69,6 +71,30 @@ namespace CalriRex.Tests
             Assert.Equal("In memory", (await memory.GetObjectAsync<CompanyModel>(key)).Name);
             Assert.Equal("On disk", (await new OfflineCache(new FileService(), json).GetObjectAsync<CompanyModel>(key)).Name);
             await Assert.ThrowsAsync<CacheMissException>(() => new MemoryCache(json).GetObjectAsync<CompanyModel>(key));
+
+            await Task.WhenAll(Enumerable.Range(0, 20000).Select(i => memory.PutObjectAsync(key + i, new CompanyModel { Id = i })));
+            foreach (var i in Enumerable.Range(0, 20000))
+            {
+                Assert.Equal(i, (await memory.GetObjectAsync<CompanyModel>(key + i)).Id);
+            }
+
+            var broken = new OfflineCache(new BrokenDisk(), json);
+            await Assert.ThrowsAsync<IOException>(() => broken.GetObjectAsync<CompanyModel>(key)).WaitAsync(TimeSpan.FromSeconds(5));
+            await Assert.ThrowsAsync<IOException>(() => broken.PutObjectAsync(key, new CompanyModel())).WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal("On disk", (await offline.GetObjectAsync<CompanyModel>(key).WaitAsync(TimeSpan.FromSeconds(5))).Name);
+        }
+
+        /// <summary>
+        /// Storage whose cache file is there but cannot be read or written.
+        /// </summary>
+        private class BrokenDisk : IFileService
+        {
+            public bool Exists(string filename, bool useUserStorage = true) { return true; }
+            public Task<bool> ExistsAsync(string filename, bool useUserStorage = true) { return Task.FromResult(true); }
+            public Task WriteTextAsync(string filename, string text, bool useUserStorage = true) { throw new IOException(filename); }
+            public string ReadText(string filename, bool useUserStorage = true) { throw new IOException(filename); }
+            public Task<string> ReadTextAsync(string filename, bool useUserStorage = true) { throw new IOException(filename); }
+            public Stream OpenReadFileStream(string filename, bool useUserStorage = true) { throw new IOException(filename); }
         }
     }
 }

@@ -166,6 +166,15 @@ namespace CalriRex.Tests
             Assert.Equal(90000, timeouts.Requested);
             Assert.Equal("http://localhost/slow", errors.Single().Url);
             Assert.Equal("Navigation timed out.", errors.Single().ErrorText);
+
+            var pending = new PendingTimeouts();
+            var fired = new System.Collections.Concurrent.ConcurrentBag<int>();
+            foreach (var i in Enumerable.Range(0, 2000))
+            {
+                pending.Start(0, () => fired.Add(i));
+            }
+            Device.WaitFor(() => fired.Count == 2000);
+            Assert.Equal(0, pending.Pending);
         }
 
         [Fact]
@@ -185,6 +194,14 @@ namespace CalriRex.Tests
             Device.Reset();
             Device.Run(() => Device.Browser.FollowLink("http://localhost/account/currentbids"));
             Device.WaitFor(() => Device.Navigation.CurrentUrl == "http://localhost/account/currentbids");
+        }
+
+        private class PendingTimeouts : TimeoutService
+        {
+            public int Pending
+            {
+                get { return _timeoutTasks.Count + _cancellationSources.Count; }
+            }
         }
 
         /// <summary>

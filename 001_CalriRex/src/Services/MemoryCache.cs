@@ -19,6 +19,7 @@ namespace CalriRex.Services
     protected IJsonService _jsonService;
     protected Dictionary<string, CachedObject> _cacheRepository;
     protected IHashAlgorithmProvider _hashFunction;
+    private readonly object _cacheLock = new object();
 
     protected IHashAlgorithmProvider HashFunction
     {
@@ -57,33 +58,40 @@ namespace CalriRex.Services
 
     protected virtual Task<string> GetCacheValueAsync(string key)
     {
-      // The store is created on first put, so every read before that is a miss.
-      if (_cacheRepository == null || !_cacheRepository.ContainsKey(key))
+      lock (_cacheLock)
       {
-        // Callers receive a miss as this exception, never as null.
-        throw new CacheMissException(String.Format("Object with key [{0}] not present in cache", key));
-      }
+        // The store is created on first put, so every read before that is a miss.
+        if (_cacheRepository == null || !_cacheRepository.ContainsKey(key))
+        {
+          // Callers receive a miss as this exception, never as null.
+          throw new CacheMissException(String.Format("Object with key [{0}] not present in cache", key));
+        }
 
-      return Task.FromResult(_cacheRepository[key].Content);
+        return Task.FromResult(_cacheRepository[key].Content);
+      }
     }
 
     protected virtual async Task PutCacheValueAsync(string key, string request, string type, string value)
     {
-      // The dictionary is written on a pool thread while reads run on the caller's thread.
+      // The dictionary is written on a pool thread while reads run on the caller's thread, so
+      // both take the lock.
       await Task.Run(() => {
-        if (_cacheRepository == null)
+        lock (_cacheLock)
         {
-          _cacheRepository = new Dictionary<string, CachedObject>();
-        }
+          if (_cacheRepository == null)
+          {
+            _cacheRepository = new Dictionary<string, CachedObject>();
+          }
 
-        _cacheRepository[key] = new CachedObject()
-        {
-          Request = request,
-          LastAccessed = DateTime.Now,
-          Expires = DateTime.MaxValue,
-          ContentType = type,
-          Content = value
-        };
+          _cacheRepository[key] = new CachedObject()
+          {
+            Request = request,
+            LastAccessed = DateTime.Now,
+            Expires = DateTime.MaxValue,
+            ContentType = type,
+            Content = value
+          };
+        }
       });
     }
 

@@ -27,47 +27,51 @@ namespace CalriRex.Services
 		protected async override Task<string> GetCacheValueAsync(string key) {
 			await fileLock.WaitAsync ();
 
-			if (_cacheRepository == null) {
-				await ReadOfflineCacheAsync ();
-			}
+			// The lock is released on every way out, a failed read or a miss included.
+			try {
+				if (_cacheRepository == null) {
+					await ReadOfflineCacheAsync ();
+				}
 
-			// The lock is released by hand before throwing; an exception thrown earlier in this
-			// method would leave it held.
-			if (!_cacheRepository.ContainsKey (key)) {
+				if (!_cacheRepository.ContainsKey (key)) {
+					throw new CacheMissException (string.Format ("Object with key [{0}] not present in cache", key));
+				}
+
+				string result = _cacheRepository [key].Content;
+
+				return result;
+			}
+			finally {
 				fileLock.Release ();
-				throw new CacheMissException (string.Format ("Object with key [{0}] not present in cache", key));
 			}
-
-			string result = _cacheRepository [key].Content;
-
-			fileLock.Release ();
-
-			return result;
 		}
 
 		protected async override Task PutCacheValueAsync(string key, string request, string type, string value) {
 			await fileLock.WaitAsync ();
 
-			if (_cacheRepository == null) {
-				await ReadOfflineCacheAsync ();
+			try {
+				if (_cacheRepository == null) {
+					await ReadOfflineCacheAsync ();
+				}
+
+				// Offline entries never expire; a second put with the same key replaces the earlier
+				// entry.
+				_cacheRepository[key] = new CachedObject
+				{
+					Request = request,
+					LastAccessed = DateTime.Now,
+					Expires = DateTime.MaxValue,
+					ContentType = type,
+					Content = value
+				};
+
+				// The whole dictionary is rewritten on every put, still under the lock, so no other
+				// read or write sees a half-saved file.
+				await SaveOfflineCacheAsync ();
 			}
-
-			// Offline entries never expire; a second put with the same key replaces the earlier
-			// entry.
-			_cacheRepository[key] = new CachedObject
-			{
-				Request = request,
-				LastAccessed = DateTime.Now,
-				Expires = DateTime.MaxValue,
-				ContentType = type,
-				Content = value
-			};
-
-			// The whole dictionary is rewritten on every put, still under the lock, so no other
-			// read or write sees a half-saved file.
-			await SaveOfflineCacheAsync ();
-
-			fileLock.Release ();
+			finally {
+				fileLock.Release ();
+			}
 		}
 
 		private async Task ReadOfflineCacheAsync() {

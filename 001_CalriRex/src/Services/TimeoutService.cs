@@ -13,8 +13,8 @@ namespace CalriRex.Services
     }
 
     /// <summary>
-    /// Runs one-shot delayed callbacks that can be cancelled by handle. The dictionaries are not
-    /// locked, and the callback continuation runs on a thread-pool thread.
+    /// Runs one-shot delayed callbacks that can be cancelled by handle. The callback continuation
+    /// runs on a thread-pool thread, so the dictionaries are used under a lock.
     /// </summary>
     public class TimeoutService : ITimeoutService
     {
@@ -22,6 +22,7 @@ namespace CalriRex.Services
 
         protected Dictionary<TimeoutHandle, CancellationTokenSource> _cancellationSources;
         protected Dictionary<TimeoutHandle, Task> _timeoutTasks;
+        private readonly object _lock = new object();
         #endregion
 
         #region Constructors
@@ -39,39 +40,49 @@ namespace CalriRex.Services
         {
             TimeoutHandle handle = new TimeoutHandle();
             CancellationTokenSource cts = new CancellationTokenSource();
-            _cancellationSources[handle] = cts;
+            // Held until both entries are in, so a timeout that fires at once removes them only
+            // after they are added.
+            lock (_lock)
+            {
+                _cancellationSources[handle] = cts;
 
-            // Cancelling cts cancels both the delay and the continuation, so the callback never
-            // runs after a cancel.
-            Task task = Task.Delay(msTimeout, cts.Token);
-            task.ContinueWith((t) => {
-                // The entry is removed before the callback runs, so a Cancel call from inside the
-                // callback finds nothing and returns.
-                RemoveTimeout(handle);
-                callback();
-            }, cts.Token);
-            _timeoutTasks[handle] = task;
+                // Cancelling cts cancels both the delay and the continuation, so the callback never
+                // runs after a cancel.
+                Task task = Task.Delay(msTimeout, cts.Token);
+                task.ContinueWith((t) => {
+                    // The entry is removed before the callback runs, so a Cancel call from inside the
+                    // callback finds nothing and returns.
+                    RemoveTimeout(handle);
+                    callback();
+                }, cts.Token);
+                _timeoutTasks[handle] = task;
+            }
             return handle;
         }
 
         public void Cancel(TimeoutHandle handle)
         {
-            // Unknown, already-fired or already-cancelled handles are tolerated and just cleaned
-            // up.
-            if (!_cancellationSources.ContainsKey(handle) || !_timeoutTasks.ContainsKey(handle))
+            lock (_lock)
             {
+                // Unknown, already-fired or already-cancelled handles are tolerated and just cleaned
+                // up.
+                if (!_cancellationSources.ContainsKey(handle) || !_timeoutTasks.ContainsKey(handle))
+                {
+                    RemoveTimeout(handle);
+                    return;
+                }
+
+                Task task = _timeoutTasks[handle];
+                CancellationTokenSource cts = _cancellationSources[handle];
+
+                // Cancelled even when the delay has just ended, so a continuation that has not
+                // started yet does not run.
+                if (cts.Token.CanBeCanceled)
+                {
+                    cts.Cancel();
+                }
                 RemoveTimeout(handle);
-                return;
             }
-
-            Task task = _timeoutTasks[handle];
-            CancellationTokenSource cts = _cancellationSources[handle];
-
-            if (cts.Token.CanBeCanceled && !task.IsCompleted)
-            {
-                cts.Cancel();
-            }
-            RemoveTimeout(handle);
         }
         #endregion
 
@@ -84,13 +95,16 @@ namespace CalriRex.Services
             {
                 return;
             }
-            if (_cancellationSources.ContainsKey(handle))
+            lock (_lock)
             {
-                _cancellationSources.Remove(handle);
-            }
-            if (_timeoutTasks.ContainsKey(handle))
-            {
-                _timeoutTasks.Remove(handle);
+                if (_cancellationSources.ContainsKey(handle))
+                {
+                    _cancellationSources.Remove(handle);
+                }
+                if (_timeoutTasks.ContainsKey(handle))
+                {
+                    _timeoutTasks.Remove(handle);
+                }
             }
         }
         #endregion
