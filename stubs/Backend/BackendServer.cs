@@ -63,6 +63,7 @@ namespace Backend
             MapPage(app, "/auctions/current", "Current Auctions", "<a href=\"/\">Home</a>");
             MapPage(app, "/account/watchlist", "Watch List", "<a href=\"/\">Home</a>");
             MapPage(app, "/account/currentbids", "Current Bids", "<a href=\"/\">Home</a>");
+            MapPage(app, "/account/edit", "Account", "<a href=\"/\">Home</a>");
 
             await app.StartAsync();
             return server;

@@ -195,10 +195,26 @@ namespace Xamarin.Forms.Platform.Android
             var previous = _visible;
             _visible = page;
             previous?.SendDisappearing();
-            page.IsPlatformEnabled = true;
+            EnablePlatform(page);
             page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             Console.WriteLine("[screen] {0}: {1}", page.GetType().Name, string.Join(" | ", Texts(page)));
             page.SendAppearing();
+        }
+
+        /// <summary>
+        /// Each view of the page has its renderer on Android, so each is laid out with the page.
+        /// </summary>
+        private static void EnablePlatform(Element element)
+        {
+            var visual = element as VisualElement;
+            if (visual != null)
+            {
+                visual.IsPlatformEnabled = true;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                EnablePlatform(child);
+            }
         }
 
         private static IEnumerable<string> Texts(Element element)

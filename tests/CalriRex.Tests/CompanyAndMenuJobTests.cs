@@ -84,6 +84,9 @@ namespace CalriRex.Tests
             Device.Reset();
             var menu = OpenMenu();
             Assert.Equal(new[] { "BROWSE: Auctions", "ACCOUNT: Sign In" }, Groups(menu));
+            var layout = Device.Run(() => Device.VisiblePage.FindByName<RelativeLayout>("MainLayout").Bounds);
+            Assert.True(layout.Width > 0 && layout.Height > 0);
+            Assert.Equal(layout.Size, new Size(menu.LayoutWidth, menu.LayoutHeight));
 
             var mark = Device.Mark();
             TapItem("Sign In");

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Windows.Input;
 using Android.App;
 using CalriRex.Bridge;
 using CalriRex.Bridge.Core.Services;
@@ -78,7 +79,8 @@ namespace CalriRex.Tests
             {
                 Tuple.Create(Home.NavigateToAuctions, "http://localhost:80/auctions/current"),
                 Tuple.Create(Home.NavigateToBidList, "http://localhost:80/account/currentbids"),
-                Tuple.Create(Home.NavigateToWatchList, "http://localhost/account/watchlist")
+                Tuple.Create(Home.NavigateToWatchList, "http://localhost/account/watchlist"),
+                Tuple.Create<ICommand, string>(new Command(() => Resolver.Resolve<IMessagingService>().Send(new WebNavigationAccountMessage())), "http://localhost:80/account/edit")
             };
             foreach (var tile in tiles)
             {

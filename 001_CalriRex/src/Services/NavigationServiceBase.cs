@@ -120,6 +120,7 @@ namespace CalriRex.Services
 			_messagingService.Subscribe<WebNavigationRefreshMessage>(this, WebNavigationRefreshHandler);
 			_messagingService.Subscribe<WebNavigationHomeMessage>(this, WebNavigationHomeHandler);
 			_messagingService.Subscribe<WebNavigationAuctionsMessage>(this, WebNavigationAuctionsHandler);
+			_messagingService.Subscribe<WebNavigationAccountMessage>(this, WebNavigationAccountHandler);
 			_messagingService.Subscribe<WebNavigationWatchListMessage>(this, WebNavigationWatchListHandler);
 			_messagingService.Subscribe<WebNavigationBidListMessage>(this, WebNavigationBidListHandler);
 			_messagingService.Subscribe<WebNavigationShowMenuMessage>(this, WebNavigationMenuHandler);

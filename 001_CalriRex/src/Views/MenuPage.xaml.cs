@@ -22,8 +22,8 @@ namespace CalriRex.Views
 
             //Set the layout's width and height to the view model, so that it can be used as parameters when binding the view
             vm.LayoutWidth = MainLayout.Width;
-            // Read before the first layout pass, so these sizes are the element's unset values,
-            // not a measured size.
+            // Read before the first layout pass, so these sizes are the element's unset values
+            // until OnSizeChanged passes the measured ones.
             vm.LayoutHeight = MainLayout.Height;
 
             //Register for events
@@ -55,6 +55,10 @@ namespace CalriRex.Views
 
         void OnSizeChanged(object sender, System.EventArgs e)
         {
+            var vm = ViewModel as MenuPageViewModel;
+            vm.LayoutWidth = MainLayout.Width;
+            vm.LayoutHeight = MainLayout.Height;
+
             if (_isDrawerOpen)
             {
                 Drawer.Layout(GetDrawerBounds());
