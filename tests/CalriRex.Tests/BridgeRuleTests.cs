@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalriRex.Bridge;
+using CalriRex.Bridge.Core.Attributes;
+using CalriRex.Bridge.Core.Modules;
 using CalriRex.Bridge.Core.Models;
 using CalriRex.Bridge.Core.Services;
 using CalriRex.BridgeLoader;
@@ -66,6 +68,10 @@ namespace CalriRex.Tests
             Assert.Equal(5, scripts.Count(s => s == "NativeBridge.acknowledgeRequest();"));
             Assert.Contains("NativeBridge.Account.fn(1, 'a');", scripts);
             Device.WaitFor(() => Device.VisiblePage is CalriRex.Views.CompanyInfoPage);
+
+            var lots = new Lots();
+            Assert.True(lots.CallMethodFromJavascript("Show", "{\"Id\":4}"));
+            Assert.Equal(4, lots.Shown.Id);
         }
 
         [Fact]
@@ -75,6 +81,20 @@ namespace CalriRex.Tests
 
             Assert.Equal("{\"Id\":\"5\",\"name\":\"a b\"}", service.UrlQueryToJson("?Id=5&name=a%20b"));
             Assert.Equal("{}", service.UrlQueryToJson(string.Empty));
+        }
+
+        /// <summary>
+        /// A module whose exported method takes a type from another assembly.
+        /// </summary>
+        private class Lots : ModuleBase
+        {
+            public CompanyInfoShowModel Shown;
+
+            [ExportJavascript]
+            private void Show(CompanyInfoShowModel model)
+            {
+                Shown = model;
+            }
         }
 
         private class CountingLoader : BridgeLoaderBase

@@ -110,9 +110,8 @@ namespace CalriRex.Bridge.Core.Modules
             Type parameterType = null;
             if (allParameters.Count() != 0)
             {
-                // Type.GetType with a bare full name only finds types in the calling assembly or
-                // mscorlib. Otherwise it returns null and the method is called with no arguments.
-                parameterType = Type.GetType(allParameters.First().ParameterType.FullName);
+                // The parameter's own type, whichever assembly it lives in.
+                parameterType = allParameters.First().ParameterType;
             }
 
             object model = null;
