@@ -64,9 +64,14 @@ namespace CalriRex.Services
         {
             _messagingService.Subscribe<UserCanceledActionMessage>(this, (UserCanceledActionMessage message) =>
                 {
-                    // ToList takes a snapshot because requests finishing concurrently remove their
-                    // entries from the list.
-                    foreach (var cts in _cancellationTokens.ToList())
+                    // ToList takes a snapshot, under the lock, because requests finishing concurrently
+                    // remove their entries from the list.
+                    List<CancellationTokenSource> sources;
+                    lock (_cancellationTokens)
+                    {
+                        sources = _cancellationTokens.ToList();
+                    }
+                    foreach (var cts in sources)
                     {
                         if (cts.Token.CanBeCanceled)
                         {
@@ -83,9 +88,9 @@ namespace CalriRex.Services
         {
             HttpQueryResponse<TResult> queryResponse = new HttpQueryResponse<TResult>();
             var cts = new CancellationTokenSource();
-            // The source is added before the URI is parsed. The FormatException path below returns
-            // without removing it.
-            _cancellationTokens.Add(cts);
+            // The source is added before the URI is parsed, so the FormatException path below
+            // removes it too.
+            lock (_cancellationTokens) _cancellationTokens.Add(cts);
 
             Uri baseAddress = null;
             try
@@ -98,8 +103,9 @@ namespace CalriRex.Services
             }
             catch (FormatException e)
             {
-                // ReportError fills in the failure fields only when an error reporting service
-                // exists. With the test constructor the response keeps its defaults.
+                // ReportError fills in the failure fields, and reports the error when an error
+                // reporting service exists.
+                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
                 ReportError(queryResponse, e, query);
                 return queryResponse;
             }
@@ -146,7 +152,7 @@ namespace CalriRex.Services
                 {
                     // This runs on every path out of the try, including successful ones, before
                     // the response is read.
-                    _cancellationTokens.Remove(cts);
+                    lock (_cancellationTokens) _cancellationTokens.Remove(cts);
                 }
 
                 queryResponse.StatusCode = (int) responseMessage.StatusCode;
@@ -187,14 +193,15 @@ namespace CalriRex.Services
             HttpQueryResponse<TResult> queryResponse = new HttpQueryResponse<TResult>();
             var cts = new CancellationTokenSource();
             // The source is registered before the method check, so the exception thrown below
-            // leaves it in the list.
-            _cancellationTokens.Add(cts);
+            // removes it first.
+            lock (_cancellationTokens) _cancellationTokens.Add(cts);
 
             Uri baseAddress = null;
             // Only POST and PUT are accepted; any other method throws instead of returning an
             // error result.
             if (query.Method != HttpMethod.Post && query.Method != HttpMethod.Put)
             {
+                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
                 throw new Exception("Invalid Http Method");
             }
 
@@ -204,6 +211,7 @@ namespace CalriRex.Services
             }
             catch (FormatException e)
             {
+                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
                 ReportError(queryResponse, e, query);
                 return queryResponse;
             }
@@ -221,13 +229,12 @@ namespace CalriRex.Services
                 {
                     if (query.Method == HttpMethod.Post)
                     {
-                        // The cancellation token is not passed here, so a user cancel does not
-                        // abort posts and UserCanceled stays false. Only the 30 s timeout applies.
-                        responseMessage = await client.PostAsync(query.Query, jsonContent);
+                        // The token lets a user cancel abort posts and puts, as it does gets.
+                        responseMessage = await client.PostAsync(query.Query, jsonContent, cts.Token);
                     }
                     else if (query.Method == HttpMethod.Put)
                     {
-                        responseMessage = await client.PutAsync(query.Query, jsonContent);
+                        responseMessage = await client.PutAsync(query.Query, jsonContent, cts.Token);
                     }
                 }
                 catch (TaskCanceledException)
@@ -255,7 +262,7 @@ namespace CalriRex.Services
                 }
                 finally
                 {
-                    _cancellationTokens.Remove(cts);
+                    lock (_cancellationTokens) _cancellationTokens.Remove(cts);
                 }
 
                 // responseMessage is set on every path that reaches here, because the method was
@@ -280,20 +287,20 @@ namespace CalriRex.Services
         }
 
         /// <summary>
-        /// This returns before touching the response when no reporting service is set, so callers
-        /// then get an unmarked default response.
+        /// The response is always marked as failed; the error is reported only when a reporting
+        /// service is set.
         /// </summary>
         private void ReportError<TResult>(HttpQueryResponse<TResult> queryResponse, Exception e, HttpQueryBase query)
         {
-            if (_errorReportingService == null)
-            {
-                return;
-            }
-
             queryResponse.Success = false;
             queryResponse.StatusCode = 0;
             queryResponse.UserCanceled = false;
             queryResponse.ErrorText = e.Message;
+
+            if (_errorReportingService == null)
+            {
+                return;
+            }
 
             // Report the error
             _errorReportingService.Report(e, new Dictionary<string, string>

@@ -200,6 +200,12 @@ namespace CalriRex.ViewModels
     {
       if (!String.IsNullOrWhiteSpace(ExitUrl))
       {
+        // An equal value raises no change, so it is cleared first to make the web view load the
+        // saved page.
+        if (ServerUrl == ExitUrl)
+        {
+          ServerUrl = null;
+        }
         ServerUrl = ExitUrl;
       }
 

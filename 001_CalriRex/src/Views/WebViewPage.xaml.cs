@@ -25,7 +25,8 @@ namespace CalriRex.Views
             if (ViewModel.OnHardwareBackButtonPressed())
                 return true;
             
-          	return base.OnBackButtonPressed();
+            // Not base: PageBase would ask the view model a second time.
+          	return false;
         }
 
         protected void OnReturnToCyledex(object sender, EventArgs e)

@@ -22,6 +22,9 @@ namespace CalriRex.Droid
     {
         protected override void OnCreate(Bundle savedInstanceState)
         {
+            // The handler is static and added once, so a recreated activity neither adds another
+            // nor is kept alive by it.
+            AppDomain.CurrentDomain.UnhandledException -= OnUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 
             // Window features must be requested before any content is set, so this stays ahead of
@@ -49,7 +52,7 @@ namespace CalriRex.Droid
             InitPushNotifications();
         }
 
-        private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             var logService = Resolver.Resolve<ILoggingService>();
             // Nothing is logged when no logging service resolves.
