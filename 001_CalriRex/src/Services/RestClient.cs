@@ -90,7 +90,10 @@ namespace CalriRex.Services
             var cts = new CancellationTokenSource();
             // The source is added before the URI is parsed, so the FormatException path below
             // removes it too.
-            lock (_cancellationTokens) _cancellationTokens.Add(cts);
+            lock (_cancellationTokens)
+            {
+                _cancellationTokens.Add(cts);
+            }
 
             Uri baseAddress = null;
             try
@@ -105,7 +108,10 @@ namespace CalriRex.Services
             {
                 // ReportError fills in the failure fields, and reports the error when an error
                 // reporting service exists.
-                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
+                lock (_cancellationTokens)
+                {
+                    _cancellationTokens.Remove(cts);
+                }
                 ReportError(queryResponse, e, query);
                 return queryResponse;
             }
@@ -152,7 +158,10 @@ namespace CalriRex.Services
                 {
                     // This runs on every path out of the try, including successful ones, before
                     // the response is read.
-                    lock (_cancellationTokens) _cancellationTokens.Remove(cts);
+                    lock (_cancellationTokens)
+                    {
+                        _cancellationTokens.Remove(cts);
+                    }
                 }
 
                 queryResponse.StatusCode = (int) responseMessage.StatusCode;
@@ -192,16 +201,22 @@ namespace CalriRex.Services
         {
             HttpQueryResponse<TResult> queryResponse = new HttpQueryResponse<TResult>();
             var cts = new CancellationTokenSource();
-            // The source is registered before the method check, so the exception thrown below
-            // removes it first.
-            lock (_cancellationTokens) _cancellationTokens.Add(cts);
+            // The source is registered before the method check, so the method check and the
+            // FormatException path below remove it again.
+            lock (_cancellationTokens)
+            {
+                _cancellationTokens.Add(cts);
+            }
 
             Uri baseAddress = null;
             // Only POST and PUT are accepted; any other method throws instead of returning an
             // error result.
             if (query.Method != HttpMethod.Post && query.Method != HttpMethod.Put)
             {
-                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
+                lock (_cancellationTokens)
+                {
+                    _cancellationTokens.Remove(cts);
+                }
                 throw new Exception("Invalid Http Method");
             }
 
@@ -211,7 +226,10 @@ namespace CalriRex.Services
             }
             catch (FormatException e)
             {
-                lock (_cancellationTokens) _cancellationTokens.Remove(cts);
+                lock (_cancellationTokens)
+                {
+                    _cancellationTokens.Remove(cts);
+                }
                 ReportError(queryResponse, e, query);
                 return queryResponse;
             }
@@ -262,7 +280,10 @@ namespace CalriRex.Services
                 }
                 finally
                 {
-                    lock (_cancellationTokens) _cancellationTokens.Remove(cts);
+                    lock (_cancellationTokens)
+                    {
+                        _cancellationTokens.Remove(cts);
+                    }
                 }
 
                 // responseMessage is set on every path that reaches here, because the method was

@@ -72,7 +72,6 @@ namespace CalriRex.Services
                     return;
                 }
 
-                Task task = _timeoutTasks[handle];
                 CancellationTokenSource cts = _cancellationSources[handle];
 
                 // Cancelled even when the delay has just ended, so a continuation that has not
