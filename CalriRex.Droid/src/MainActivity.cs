@@ -73,10 +73,8 @@ namespace CalriRex.Droid
             Resolver.Resolve<INotificationService>().AppId = appId;
 
             var googleProjectNumber = metadata.GetString("onesignal_google_project_number");
-            var str = "str:";
-            // Drops the first four characters, the length of "str:"; a value shorter than that
-            // throws, and so does a missing one.
-            var gcmToken = googleProjectNumber.Substring(str.Length);
+            // Drops the "str:" prefix; a value shorter than that throws, and so does a missing one.
+            var gcmToken = googleProjectNumber.Substring("str:".Length);
 
             OneSignal.Current.StartInit(appId)
                           .InFocusDisplaying(OSInFocusDisplayOption.Notification)

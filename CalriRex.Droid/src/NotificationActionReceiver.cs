@@ -72,11 +72,11 @@ namespace CalriRex.Droid
 
             if (action == MuteNotificationType.MUTE_SHORT.ToString())
             {
-                duration = 15;
+                duration = AndroidNotificationService.SHORT_MUTE_DURATION;
             }
             else if (action == MuteNotificationType.MUTE_LONG.ToString())
             {
-                duration = 120;
+                duration = AndroidNotificationService.LONG_MUTE_DURATION;
             }
 
             if (duration == 0)

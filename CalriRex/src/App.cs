@@ -32,7 +32,7 @@ namespace CalriRex
             // service can build its main page from both.
             nav.RootPage = Resolver.Resolve<WebViewPage>();
             nav.StartPage = Resolver.Resolve<HomePage>();
-            MainPage = (Page)nav.MainPage;
+            MainPage = nav.MainPage;
         }
 
         protected override void OnStart()

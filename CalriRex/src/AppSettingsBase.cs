@@ -66,28 +66,28 @@ namespace CalriRex
         /// <param name="url">URL.</param>
         public bool IsLinkExternal(string url)
         {
-            Uri suri;
+            Uri launchUri;
             // If the launch address is not absolute, no link counts as external.
-            if (!Uri.TryCreate(GetLaunchUrl(), UriKind.Absolute, out suri))
+            if (!Uri.TryCreate(GetLaunchUrl(), UriKind.Absolute, out launchUri))
                 return false;
 
-            Uri auri;
-            if (!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out auri))
+            Uri linkUri;
+            if (!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out linkUri))
                 return false;
 
             // Relative links resolve against the current page and stay in the app.
-            if (!auri.IsAbsoluteUri)
+            if (!linkUri.IsAbsoluteUri)
                 return false;
 
-            if (auri.AbsoluteUri == "about:blank")
+            if (linkUri.AbsoluteUri == "about:blank")
                 return false;
 
-            if (auri.AbsoluteUri.StartsWith("data:text", StringComparison.OrdinalIgnoreCase))
+            if (linkUri.AbsoluteUri.StartsWith("data:text", StringComparison.OrdinalIgnoreCase))
                 return false;
 
             // Only the host is compared, so a different scheme or port on the same host stays
             // internal.
-            return auri.Host != suri.Host;
+            return linkUri.Host != launchUri.Host;
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace CalriRex
         {
             var info = await GetVersionInfo();
             if (info == null)
-                return new System.Version(0, 0);
+                return new Version(0, 0);
             
             // Throws if info.Server is null or not a version string such as "2.1".
             return new Version(info.Server);
@@ -124,7 +124,7 @@ namespace CalriRex
             if (_versionCache != null)
                 return _versionCache;
 
-            _versionCache = ((await Repository.GetVersionInfoAsync()));
+            _versionCache = await Repository.GetVersionInfoAsync();
             return _versionCache;
         }
     }

@@ -28,7 +28,6 @@ namespace CalriRex.CommandHandlers
         {
             _device = device;
             _appSettings = appSettings;
-            _appSettings = appSettings;
 
             _messagingService = messagingService;
             _applicationStatusService = applicationStatusService;

@@ -92,7 +92,7 @@ namespace CalriRex.Services
             ShowUrlLoadingPage("MenuUrl", "Loading...", "Navigation timed out.");
         }
 
-        private void WebNavigationHideMenuHandler(WebNavigationHideMenuMessage obj)
+        private void WebNavigationHideMenuHandler(WebNavigationHideMenuMessage message)
         {
             // Closes only a menu modal, so a loading or company-info page that replaced it is left
             // open.

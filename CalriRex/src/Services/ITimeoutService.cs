@@ -7,7 +7,7 @@ namespace CalriRex.Services
         /// <summary>
         /// The first argument is in milliseconds; keep the handle so the timeout can be cancelled.
         /// </summary>
-        TimeoutHandle Start(int msTimeouty, Action callback);
+        TimeoutHandle Start(int msTimeout, Action callback);
         void Cancel(TimeoutHandle handle);
     }
 }

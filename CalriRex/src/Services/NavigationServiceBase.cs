@@ -152,7 +152,7 @@ namespace CalriRex.Services
 			ShowUrlLoadingPage ("MenuUrl", "Loading...", "Navigation timed out.");
 		}
 
-		void WebNavigationHideMenuHandler (WebNavigationHideMenuMessage obj) {
+		void WebNavigationHideMenuHandler (WebNavigationHideMenuMessage message) {
 			_device.BeginInvokeOnMainThread (async () => {
 				if (CurrentModal is MenuPage) {
 					await MainPage.Navigation.PopModalAsync (false);

@@ -140,8 +140,8 @@ namespace CalriRex.Views
         {
             if (_webLocation == newValue)
             {
-                var l = Resolver.Resolve<ILoggingService>();
-                l.Debug("AppWebView+OnWebLocationChanged: _webLocation not changed {0}", _webLocation);
+                var log = Resolver.Resolve<ILoggingService>();
+                log.Debug("AppWebView+OnWebLocationChanged: _webLocation not changed {0}", _webLocation);
                 return;
             }
 
@@ -149,16 +149,16 @@ namespace CalriRex.Views
             // updated in place.
             if (this.Source == null)
             {
-                var l = Resolver.Resolve<ILoggingService>();
-                l.Debug("AppWebView+OnWebLocationChanged: Initializing Source to {0}", newValue);
+                var log = Resolver.Resolve<ILoggingService>();
+                log.Debug("AppWebView+OnWebLocationChanged: Initializing Source to {0}", newValue);
                 this.Source = new UrlWebViewSource { Url = newValue };
                 return;
             }
 
             if (newValue == null)
             {
-                var l = Resolver.Resolve<ILoggingService>();
-                l.Debug("AppWebView+OnWebLocationChanged: setting to null");
+                var log = Resolver.Resolve<ILoggingService>();
+                log.Debug("AppWebView+OnWebLocationChanged: setting to null");
 
                 this.Source = null;
                 _webLocation = null;
@@ -174,8 +174,8 @@ namespace CalriRex.Views
             // about:blank first to force the page to reload.
             if (currentUrlSource.Url == newValue)
             {
-                var l = Resolver.Resolve<ILoggingService>();
-                l.Debug("AppWebView+OnWebLocationChanged: setting location to about:blank to force refresh");
+                var log = Resolver.Resolve<ILoggingService>();
+                log.Debug("AppWebView+OnWebLocationChanged: setting location to about:blank to force refresh");
                 currentUrlSource.Url = @"about:blank";
             }
 
@@ -200,8 +200,8 @@ namespace CalriRex.Views
 
         public bool ShouldHandleRequest(string url)
         {
-            var bf = Resolver.Resolve<BridgeLoader.IBridgeFactory>();
-            return bf.ShouldHandleRequest(url);
+            var bridgeFactory = Resolver.Resolve<BridgeLoader.IBridgeFactory>();
+            return bridgeFactory.ShouldHandleRequest(url);
         }
 
         public virtual bool HandleWebRequest(string url)

@@ -26,7 +26,7 @@ namespace CalriRex.Views
                 return true;
             
             // Not base: PageBase would ask the view model a second time.
-          	return false;
+            return false;
         }
 
         protected void OnReturnToCyledex(object sender, EventArgs e)

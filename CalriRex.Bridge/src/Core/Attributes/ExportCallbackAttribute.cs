@@ -5,7 +5,7 @@ namespace CalriRex.Bridge.Core.Attributes
     /// <summary>
     /// Marks a module method that may call back into the page through CallJavascriptFunction.
     /// </summary>
-    [System.AttributeUsage((AttributeTargets.Method))]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ExportCallbackAttribute
     : Attribute
     {

@@ -5,7 +5,7 @@ namespace CalriRex.Bridge.Core.Attributes
     /// <summary>
     /// Marks a module method that the page can call by name through the bridge URL.
     /// </summary>
-    [System.AttributeUsage((AttributeTargets.Method))]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ExportJavascriptAttribute
     : Attribute
     {

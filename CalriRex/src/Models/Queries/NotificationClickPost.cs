@@ -15,6 +15,6 @@ namespace CalriRex.Models.Queries
         /// <summary>
         /// The notification id is appended as the last path segment.
         /// </summary>
-        public override string Query { get { return ("api/v1/notifications/" + NotificationId); } }
+        public override string Query { get { return "api/v1/notifications/" + NotificationId; } }
     }
 }

@@ -24,7 +24,7 @@ namespace CalriRex.Services.OneSignal
         }
         #endregion
 
-        #region INotificationMapProvider implemetation
+        #region INotificationMapProvider implementation
 
         public void CreateMap(NotificationType type, INotificationResolver resolver)
         {
