@@ -3,7 +3,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class BackKeyJobTests
+    public class BackKeyTests
     {
         [Fact]
         public void BackKeyGoesBackInTheWebViewHidesTheMenuAndIsRefusedOnHomeAfterAFailure()

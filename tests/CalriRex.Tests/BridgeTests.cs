@@ -14,7 +14,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class BridgeRuleTests
+    public class BridgeTests
     {
         [Fact]
         public void FactoryParsesTheVersionAndLoadsACompatibleLoaderOnce()

@@ -14,7 +14,7 @@ using MenuItem = CalriRex.Models.MenuItem;
 
 namespace CalriRex.Tests
 {
-    public class CompanyAndMenuJobTests
+    public class CompanyAndMenuTests
     {
         private static HomePageViewModel Home
         {

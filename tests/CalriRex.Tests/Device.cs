@@ -38,7 +38,7 @@ namespace CalriRex.Tests
 
         public static void Launch()
         {
-            var activity = Activity;
+            _ = Activity;
         }
 
         public static INavigationService Navigation
@@ -74,7 +74,7 @@ namespace CalriRex.Tests
         /// </summary>
         public static T Run<T>(Func<T> action)
         {
-            var activity = Activity;
+            _ = Activity;
             T result = default(T);
             Host.RunOnMainSync(() => result = action());
             return result;
@@ -109,7 +109,7 @@ namespace CalriRex.Tests
         /// </summary>
         public static int Mark()
         {
-            var activity = Activity;
+            _ = Activity;
             return _output.Length;
         }
 
@@ -153,7 +153,7 @@ namespace CalriRex.Tests
 
         public static AppWebView WebView
         {
-            get { return (AppWebView)((WebViewPage)Navigation.RootPage).FindByName<AppWebView>("AppWebView"); }
+            get { return ((WebViewPage)Navigation.RootPage).FindByName<AppWebView>("AppWebView"); }
         }
 
         public static Android.Webkit.WebView Browser

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class LaunchJobTests
+    public class LaunchTests
     {
         [Fact]
         public void LaunchShowsHomeOverTheWebViewInManifestColoursAndKeepsThePlayerId()

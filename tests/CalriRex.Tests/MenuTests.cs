@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class MenuRuleTests
+    public class MenuTests
     {
         private static readonly MenuModel Menu = new MenuModel
         {
@@ -31,7 +31,7 @@ namespace CalriRex.Tests
             }
         };
 
-        public MenuRuleTests()
+        public MenuTests()
         {
             Device.Launch();
         }

@@ -8,9 +8,9 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class NotificationRuleTests
+    public class NotificationTests
     {
-        public NotificationRuleTests()
+        public NotificationTests()
         {
             Device.Launch();
         }

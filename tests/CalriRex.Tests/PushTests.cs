@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class PushJobTests
+    public class PushTests
     {
         private static string PlayerId
         {

@@ -11,9 +11,9 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class SettingsAndCacheRuleTests
+    public class SettingsAndCacheTests
     {
-        public SettingsAndCacheRuleTests()
+        public SettingsAndCacheTests()
         {
             Device.Launch();
         }

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace CalriRex.Tests
 {
-    public class WebViewJobTests
+    public class WebViewTests
     {
         private static WebViewPageViewModel WebViewModel
         {
