@@ -48,8 +48,7 @@ namespace CalriRex.Bridge.V1
             builder.Register(c =>
             {
                 var javascriptLoader = c.Resolve<BridgeJavascriptLoader>();
-                var bundler = new JavascriptBundler(javascriptLoader);
-                return bundler;
+                return new JavascriptBundler(javascriptLoader);
             })
             .As<IJavascriptBundler>()
             .InstancePerLifetimeScope();

@@ -37,9 +37,7 @@ namespace CalriRex.Services
 					throw new CacheMissException (string.Format ("Object with key [{0}] not present in cache", key));
 				}
 
-				string result = _cacheRepository [key].Content;
-
-				return result;
+				return _cacheRepository [key].Content;
 			}
 			finally {
 				fileLock.Release ();
